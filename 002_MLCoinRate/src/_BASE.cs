@@ -10,7 +10,7 @@ namespace ML_CoinRate
         public static string APP_PATH = "...";
 
         // 매매 자료가 파일로 저장되는 경로
-        public static string JOB_PATH = @"C:\GaltaZa-Job";
+        public static string JOB_PATH = Environment.GetEnvironmentVariable("JOB_PATH") ?? @"C:\GaltaZa-Job";
 
         // 기계학습 훈련 및 예측 결과 저장
         public static string ML_PATH = JOB_PATH + @"\MLData";
