@@ -23,7 +23,7 @@ namespace myNamespace
             this.Visible = false;
             this.ShowInTaskbar = false;
 
-            string strURL = "https://www.marketwatch.com/market-data/asia";
+            string strURL = Environment.GetEnvironmentVariable("CRAWLING_URL") ?? "https://www.marketwatch.com/market-data/asia";
 
             // Script error dialogs would block an unattended run.
             webMain.ScriptErrorsSuppressed = true;
