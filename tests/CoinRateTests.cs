@@ -39,13 +39,12 @@ namespace Tests
         /// <summary>
         /// Writes Snap_&lt;date&gt;_Coin.csv for the day that many days back, whose CoinRate follows TotalRate.
         /// </summary>
-        string WriteDailyFile(int daysBack, int rows)
+        void WriteDailyFile(int daysBack, int rows)
         {
             var lines = Enumerable.Range(0, rows).Select(i =>
                 $"{20 + i}\t3\t{60 - i}\t{15000 + i * 100}\t{(i - 20) / 10.0:0.00}\t433\t157.45\t{(i - 20) / 5.0:0.000}");
-            string file = Path.Combine(dir, "Snap_" + DateTime.Today.AddDays(-daysBack).ToString("yyyyMMdd") + "_Coin.csv");
-            File.WriteAllLines(file, new[] { Header }.Concat(lines));
-            return file;
+            File.WriteAllLines(MLFile("Snap_" + DateTime.Today.AddDays(-daysBack).ToString("yyyyMMdd") + "_Coin.csv"),
+                new[] { Header }.Concat(lines));
         }
 
         string MLFile(string name) => Path.Combine(dir, name);
