@@ -77,9 +77,9 @@ namespace ML_CoinRate
             string sValue = "";
             try
             {
-                RegistryKey rk = Registry.LocalMachine.CreateSubKey(oKey);
-                // A missing value makes GetValue return null. The ToString failure is caught, so
-                // the result is "".
+                RegistryKey rk = Registry.LocalMachine.OpenSubKey(oKey);
+                // A missing key or value gives null. The failure that follows is caught, so the
+                // result is "".
                 sValue = rk.GetValue(oName).ToString();
             }
             catch { }
@@ -126,7 +126,7 @@ namespace ML_CoinRate
                 if (oWhere.ToUpper() == "CURRENT_USER")
                     rk = Registry.CurrentUser.CreateSubKey(oKey);
                 else if (oWhere.ToUpper() == "LOCAL_MACHINE")
-                    rk = Registry.LocalMachine.CreateSubKey(oKey);
+                    rk = Registry.LocalMachine.OpenSubKey(oKey);
 
                 object val = rk.GetValue(oName);
                 if (val != null)
@@ -368,7 +368,7 @@ namespace ML_CoinRate
 
             // The last '_' part must be exactly 8 characters. For example, "Snap_12345678.csv"
             // gives "Snap.csv", "12345678" and the full path. ofile2 needs at least 3 slots.
-            if (v2[vi].Length == 8)
+            if (vi > 0 && v2[vi].Length == 8)
             {
                 // Full File Name
                 ofile2[0] = v1.Substring(0, v1.Length - 9) + Path.GetExtension(ofile);
