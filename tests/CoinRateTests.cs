@@ -92,13 +92,17 @@ namespace Tests
         public void Window_CreatesLoadsAndPredicts()
         {
             var form = new ML_CoinRate.FormMain();
-            string noData = "", result = "", shortInput = "";
+            string noData = "", noModel = "", result = "", shortInput = "", badInput = "";
             form.Shown += (s, e) =>
             {
                 Control Find(string name) => form.Controls.Find(name, true)[0];
 
                 ((Button)Find("btnCreatingModel")).PerformClick();
                 noData = Find("lblStatus").Text;
+
+                WriteDailyFile(1, 0);
+                ((Button)Find("btnCreatingModel")).PerformClick();
+                noModel = Find("lblStatus").Text;
 
                 WriteDailyFile(1, 40);
                 ((Button)Find("btnCreatingModel")).PerformClick();
@@ -109,14 +113,20 @@ namespace Tests
                 Find("txtInput").Text = "92\t3\t21";
                 ((Button)Find("btnPredict")).PerformClick();
                 shortInput = Find("txtResult").Text;
+
+                Find("txtInput").Text = "92\t3\t21\tx\t2.39\t433\t157.45\t1.643";
+                ((Button)Find("btnPredict")).PerformClick();
+                badInput = Find("txtResult").Text;
                 form.Close();
             };
 
             Application.Run(form);
 
             Assert.Contains("준비하지 못했습니다", noData);
+            Assert.Contains("생성하지 못했습니다", noModel);
             Assert.StartsWith("CoinRate: ", result);
             Assert.Contains("(8개 필요)", shortInput);
+            Assert.Equal("올바른 '입력 값'을 넣으세요.", badInput);
         }
     }
 }

@@ -77,7 +77,11 @@ namespace ML_CoinRate
             }
 
             lblStatus!.Text = "예측모델을 생성중입니다.";
-            CREATE_MODEL();
+            if (CREATE_MODEL() == false)
+            {
+                lblStatus!.Text = "예측모델을 생성하지 못했습니다.";
+                return;
+            }
             lblStatus!.Text = "예측모델을 생성했습니다.";
         }
 
@@ -112,13 +116,21 @@ namespace ML_CoinRate
                 return;
             }
 
-            data.TotalRise = Convert.ToSingle(words[0]);
-            data.TotalEven = Convert.ToSingle(words[1]);
-            data.TotalFall = Convert.ToSingle(words[2]);
-            data.TotalAmount = Convert.ToSingle(words[3]);
-            data.TotalRate = Convert.ToSingle(words[4]);
-            data.CoinPrice = Convert.ToSingle(words[5]);
-            data.CointAmount = Convert.ToSingle(words[6]);
+            try
+            {
+                data.TotalRise = Convert.ToSingle(words[0]);
+                data.TotalEven = Convert.ToSingle(words[1]);
+                data.TotalFall = Convert.ToSingle(words[2]);
+                data.TotalAmount = Convert.ToSingle(words[3]);
+                data.TotalRate = Convert.ToSingle(words[4]);
+                data.CoinPrice = Convert.ToSingle(words[5]);
+                data.CointAmount = Convert.ToSingle(words[6]);
+            }
+            catch
+            {
+                txtResult!.Text = "올바른 '입력 값'을 넣으세요.";
+                return;
+            }
 
             CoinRatePrediction prediction = G_Predictor.Predict(data);
             // "0.##" drops trailing zeros, so 1.60 is shown as 1.6.
@@ -135,8 +147,7 @@ namespace ML_CoinRate
 
         /// <summary>
         /// Merges the matching daily files into one training file at _dataPath. It returns false
-        /// only when no file matched; once a file has matched, read or write errors are swallowed
-        /// and it still returns true.
+        /// when no file matched or a read or write fails.
         /// </summary>
         private bool CREATE_TRAIN_DATA()
         {
@@ -220,6 +231,7 @@ namespace ML_CoinRate
             }
             catch
             {
+                return false;
             }
 
             return true;
@@ -227,9 +239,10 @@ namespace ML_CoinRate
 
         /// <summary>
         /// Seed 0 makes FastTree training repeatable for the same data. CoinRate becomes the label,
-        /// and only the other seven columns are features.
+        /// and only the other seven columns are features. It returns false when loading, training
+        /// or saving throws.
         /// </summary>
-        private void CREATE_MODEL()
+        private bool CREATE_MODEL()
         {
             try
             {
@@ -259,7 +272,10 @@ namespace ML_CoinRate
             }
             catch
             {
+                return false;
             }
+
+            return true;
         }
 
         /// <summary>
