@@ -65,8 +65,10 @@ namespace ML_CoinRate
             {
                 // 예측모델 생성
                 lblStatus.Text = "예측모델을 생성중입니다.";
-                CREATE_MODEL();
-                lblStatus.Text = "예측모델을 생성했습니다.";
+                if (CREATE_MODEL() == false)
+                    lblStatus.Text = "예측모델을 생성하지 못했습니다.";
+                else
+                    lblStatus.Text = "예측모델을 생성했습니다.";
             }
 
             // 화면을 표시한 경우 잠시 대기
@@ -152,7 +154,7 @@ namespace ML_CoinRate
                 // 학습용 파일 생성
                 File.WriteAllLines(_dataPath, lst0);
             }
-            catch { }
+            catch { return false; }
 
             return true;
         }
@@ -160,7 +162,7 @@ namespace ML_CoinRate
         /// <summary>
         /// 예측모델 만들기
         /// </summary>
-        private void CREATE_MODEL()
+        private bool CREATE_MODEL()
         {
             try
             {
@@ -192,7 +194,9 @@ namespace ML_CoinRate
                 // 최종 예측모델 갱신
                 _MODULE.FILE_COPY(_modelPath, _modelRecentPath, true);
             }
-            catch { }
+            catch { return false; }
+
+            return true;
         }
     }
 }

@@ -73,8 +73,10 @@ namespace ML_CoinRate
                 lblStatus!.Text = "예측모델을 로딩중입니다.";
                 LOADING_MODEL();
                 lblStatus!.Text = "데이터를 예측중입니다.";
-                PREDICTING_DATA();
-                lblStatus!.Text = "데이터 예측을 완료했습니다.";
+                if (PREDICTING_DATA() == false)
+                    lblStatus!.Text = "데이터를 예측하지 못했습니다.";
+                else
+                    lblStatus!.Text = "데이터 예측을 완료했습니다.";
             }
 
             // Only a visible window pauses, so the final status can be read.
@@ -117,7 +119,7 @@ namespace ML_CoinRate
             }
         }
 
-        private void PREDICTING_DATA()
+        private bool PREDICTING_DATA()
         {
             try
             {
@@ -126,7 +128,7 @@ namespace ML_CoinRate
                 var data = new CoinRateBase();
 
                 if (G_Predictor == null)
-                    return;
+                    return false;
 
                 string[] inputs = File.ReadAllLines(_inputPath, Encoding.UTF8);
                 // The output has the same number of lines in the same order. Rows without eight
@@ -167,7 +169,10 @@ namespace ML_CoinRate
             }
             catch
             {
+                return false;
             }
+
+            return true;
         }
 
         #endregion
