@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Runs 002's forms as Program.Main starts them, on daily files written into a temporary ML_PATH.
+    /// Runs ML_CoinRate's forms as Program.Main starts them, on daily files written into a temporary ML_PATH.
     /// </summary>
     public class CoinRateTests : IDisposable
     {

@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Runs 001's crawl with the stand-in browser engine and page from stubs/.
+    /// Runs myNamespace's crawl with the stand-in browser engine and page from stubs/.
     /// </summary>
     public class CrawlingTests
     {
