@@ -287,9 +287,9 @@ namespace ML_CoinRate
             try
             {
                 bool existDayModel = _MODULE.FILE_EXIST(_modelPath);
-                bool existRecentmodel = _MODULE.FILE_EXIST(_modelRecentPath);
+                bool existRecentModel = _MODULE.FILE_EXIST(_modelRecentPath);
 
-                if (existDayModel == false && existRecentmodel == false)
+                if (existDayModel == false && existRecentModel == false)
                     return false;
 
                 G_MLContext = new MLContext(seed: 0);

@@ -58,11 +58,11 @@ namespace ML_CoinRate
         private void FormPredict_Shown(object sender, EventArgs e)
         {
             bool existDayModel = _MODULE.FILE_EXIST(_modelPath);
-            bool existRecentmodel = _MODULE.FILE_EXIST(_modelRecentPath);
+            bool existRecentModel = _MODULE.FILE_EXIST(_modelRecentPath);
 
             // The old output is deleted first, and prediction runs only when FILE_DELETE reports
             // true.
-            if (existDayModel == false && existRecentmodel == false)
+            if (existDayModel == false && existRecentModel == false)
                 lblStatus!.Text = "예측모델이 전혀 없습니다.";
             else if (_MODULE.FILE_EXIST(_inputPath) == false)
                 lblStatus!.Text = "예측할 파일(데이터)이 없습니다.";
@@ -100,9 +100,9 @@ namespace ML_CoinRate
             try
             {
                 bool existDayModel = _MODULE.FILE_EXIST(_modelPath);
-                bool existRecentmodel = _MODULE.FILE_EXIST(_modelRecentPath);
+                bool existRecentModel = _MODULE.FILE_EXIST(_modelRecentPath);
 
-                if (existDayModel == false && existRecentmodel == false)
+                if (existDayModel == false && existRecentModel == false)
                     return;
 
                 G_MLContext = new MLContext(seed: 0);

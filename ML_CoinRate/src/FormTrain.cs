@@ -85,7 +85,7 @@ namespace ML_CoinRate
         private bool CREATE_TRAIN_DATA()
         {
             // 훈련 기간을 날짜 형태로 만듬
-            Dictionary<string, string> trainDay = new Dictionary<string, string>();
+            Dictionary<string, string> trainDays = new Dictionary<string, string>();
 
             string inputDay = _MODULE.GetRegistryCurrentUser(_BASE.REG_KEY, "AI_TrainDay");
             // A missing or non-numeric setting counts as 1 day. Zero or negative gives no days, so
@@ -102,11 +102,11 @@ namespace ML_CoinRate
                 // 3, it covers yesterday and 2 and 3 days ago.
                 currDate = currDate.AddDays(-1 * (i + 1));
                 trainStr = currDate.ToString("yyyyMMdd");
-                trainDay.Add(trainStr, trainStr);
+                trainDays.Add(trainStr, trainStr);
             }
 
             // 취합 대상 파일 준비
-            List<string> lst2 = new List<string>();
+            List<string> trainFiles = new List<string>();
             try
             {
                 string[] files = Directory.GetFiles(_BASE.ML_PATH);
@@ -117,42 +117,42 @@ namespace ML_CoinRate
 
                     // 파일명에서 _날짜
                     string fileName = Path.GetFileNameWithoutExtension(file);
-                    string[] xxx = fileName.Split('_');
+                    string[] words = fileName.Split('_');
                     // Only names with exactly two underscores qualify, and the date is the middle
                     // part. The merged Data_<date> file splits into two parts, so it is never fed
                     // back in.
-                    if (xxx.Length != 3)
+                    if (words.Length != 3)
                         continue;
 
                     // 훈련날짜 포함 파일 준비
-                    if (trainDay.ContainsKey(xxx[1]) == true)
-                        lst2.Add(file);
+                    if (trainDays.ContainsKey(words[1]) == true)
+                        trainFiles.Add(file);
                 }
             }
             catch { }
 
-            if (lst2.Count == 0)
+            if (trainFiles.Count == 0)
                 return false;
 
             // 학습자료 파일 취합
             try
             {
-                List<string> lst0 = new List<string>();
-                lst0.Add("TotalRise\tTotalEven\tTotalFall\tTotalAmount\tTotalRate\tCoinPrice\tCointAmount\tCoinRate");
-                foreach (string file in lst2)
+                List<string> datas = new List<string>();
+                datas.Add("TotalRise\tTotalEven\tTotalFall\tTotalAmount\tTotalRate\tCoinPrice\tCointAmount\tCoinRate");
+                foreach (string file in trainFiles)
                 {
-                    string[] lst1 = File.ReadAllLines(file);
+                    string[] lines = File.ReadAllLines(file);
                     // Starting at 1 drops each source file's header. The single header added above
                     // is the one the loader skips.
-                    for (int i = 1; i < lst1.Length; i++)
+                    for (int i = 1; i < lines.Length; i++)
                     {
-                        if (lst1[i].Trim().Length > 0)
-                            lst0.Add(lst1[i]);
+                        if (lines[i].Trim().Length > 0)
+                            datas.Add(lines[i]);
                     }
                 }
 
                 // 학습용 파일 생성
-                File.WriteAllLines(_dataPath, lst0);
+                File.WriteAllLines(_dataPath, datas);
             }
             catch { return false; }
 

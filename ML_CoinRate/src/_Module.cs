@@ -356,28 +356,28 @@ namespace ML_CoinRate
             return dValue;
         }
 
-        public static bool GET_FILE_PATH_INFO(string ofile, ref string[] ofile2)
+        public static bool GET_FILE_PATH_INFO(string ofile, ref string[] oInfo)
         {
             bool rc = false;
 
-            string v1 = Path.GetFileNameWithoutExtension(ofile);
+            string fileName = Path.GetFileNameWithoutExtension(ofile);
 
-            string[] v2 = v1.Split('_');
+            string[] words = fileName.Split('_');
             // Expects a '_' before the final eight characters, since nine are cut from the name.
-            int vi = v2.Length - 1;
+            int last = words.Length - 1;
 
             // The last '_' part must be exactly 8 characters. For example, "Snap_12345678.csv"
-            // gives "Snap.csv", "12345678" and the full path. ofile2 needs at least 3 slots.
-            if (vi > 0 && v2[vi].Length == 8)
+            // gives "Snap.csv", "12345678" and the full path. oInfo needs at least 3 slots.
+            if (last > 0 && words[last].Length == 8)
             {
                 // Full File Name
-                ofile2[0] = v1.Substring(0, v1.Length - 9) + Path.GetExtension(ofile);
+                oInfo[0] = fileName.Substring(0, fileName.Length - 9) + Path.GetExtension(ofile);
 
                 // Day
-                ofile2[1] = v2[vi];
+                oInfo[1] = words[last];
 
                 // Origin File
-                ofile2[2] = ofile;
+                oInfo[2] = ofile;
 
                 rc = true;
             }

@@ -77,10 +77,10 @@ namespace myNamespace
             }
         }
 
-        void GET_STOCK_INDEX(string oClipboard)
+        void GET_STOCK_INDEX(string oHTML)
         {
             // A null result skips saving; an empty list still writes a header-only file.
-            STOCK.STOCK_INDEX = _MODULE.PARSING_STOCK_INDEX_LIST(oClipboard);
+            STOCK.STOCK_INDEX = _MODULE.PARSING_STOCK_INDEX_LIST(oHTML);
             if (STOCK.STOCK_INDEX != null) SAVE_FILE();
         }
 
