@@ -205,7 +205,7 @@ namespace ML_CoinRate
             if (trainFiles.Count == 0)
                 return false;
 
-            // 2. 데이터를 읽어들인다.
+            // 데이터를 읽어들인다.
             try
             {
                 List<string> datas = new List<string>();
@@ -253,7 +253,7 @@ namespace ML_CoinRate
                 G_DataView = G_MLContext.Data.LoadFromTextFile<CoinRateBase>(_dataPath, hasHeader: true, separatorChar: '\t', allowQuoting: false);
 
                 // Build training pipeline
-                var trainingPipeline = G_MLContext!.Transforms.CopyColumns("Label", "CoinRate")
+                var trainingPipeline = G_MLContext.Transforms.CopyColumns("Label", "CoinRate")
                     .Append(G_MLContext.Transforms.Concatenate(
                         "Features", "TotalRise", "TotalEven", "TotalFall", "TotalAmount", "TotalRate", "CoinPrice", "CointAmount"))
                     .Append(G_MLContext.Regression.Trainers.FastTree(labelColumnName: "Label", featureColumnName: "Features", numberOfLeaves: 20, numberOfTrees: 100, minimumExampleCountPerLeaf: 10, learningRate: 0.2));
@@ -263,7 +263,7 @@ namespace ML_CoinRate
                 // FileMode.Create overwrites any model already saved today.
                 using (var fileStream = new FileStream(_modelPath, FileMode.Create, FileAccess.Write, FileShare.Write))
                 {
-                    G_MLContext!.Model.Save(G_Model, G_DataView.Schema, fileStream);
+                    G_MLContext.Model.Save(G_Model, G_DataView.Schema, fileStream);
                 }
 
                 // Overwrites Model_Recent.zip so later days without their own model still load

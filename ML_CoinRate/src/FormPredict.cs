@@ -48,7 +48,7 @@ namespace ML_CoinRate
 
             _MODULE.DIRECTORY_CREATE(_BASE.ML_PATH);
 
-            _popUp = _MODULE.GetRegistryCurrentUser(_BASE.REG_KEY, "AI_ShowPopup")!;
+            _popUp = _MODULE.GetRegistryCurrentUser(_BASE.REG_KEY, "AI_ShowPopup");
             // Unless AI_ShowPopup is exactly "true", which is case-sensitive, the window is moved
             // off-screen.
             if (_popUp != "true")
