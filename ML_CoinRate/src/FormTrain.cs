@@ -92,16 +92,11 @@ namespace ML_CoinRate
             // no file matches and false is returned.
             int    inputCnt = _MODULE.STRING_TO_INTEGER(inputDay, 1);
 
-            DateTime currDate = DateTime.Now;
-            string trainStr = "";
-
             for (int i = 0; i < inputCnt; i++)
             {
-                currDate = DateTime.Today;
                 // i starts at 0, so the range begins at yesterday and never includes today. With
                 // 3, it covers yesterday and 2 and 3 days ago.
-                currDate = currDate.AddDays(-1 * (i + 1));
-                trainStr = currDate.ToString("yyyyMMdd");
+                string trainStr = DateTime.Today.AddDays(-1 * (i + 1)).ToString("yyyyMMdd");
                 trainDays.Add(trainStr, trainStr);
             }
 
