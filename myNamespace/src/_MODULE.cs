@@ -41,9 +41,9 @@ namespace myNamespace
             string[] arrContent = oRawData.Split('\n');
 
             string strStockName = "";
-            string strInfo1 = "";
-            string strInfo2 = "";
-            string strInfo3 = "";
+            string strPrice = "";
+            string strChange = "";
+            string strPercent = "";
 
             for (int i = 0; i < STOCK.INDEX_LIST.Count; i++)
             {
@@ -58,11 +58,11 @@ namespace myNamespace
                         if (j + 3 < arrContent.Length)
                         {
                             strStockName = PARSING_HTML(arrContent[j]);
-                            strInfo1 = PARSING_HTML(arrContent[j + 1]);
-                            strInfo2 = PARSING_HTML(arrContent[j + 2]);
-                            strInfo3 = PARSING_HTML(arrContent[j + 3]);
+                            strPrice = PARSING_HTML(arrContent[j + 1]);
+                            strChange = PARSING_HTML(arrContent[j + 2]);
+                            strPercent = PARSING_HTML(arrContent[j + 3]);
 
-                            Items.Add(strStockName + ";" + strInfo1 + ";" + strInfo2 + ";" + strInfo3);
+                            Items.Add(strStockName + ";" + strPrice + ";" + strChange + ";" + strPercent);
                         }
                         else
                             Items.Add("-" + ";" + "-" + ";" + "-" + ";" + "-");
