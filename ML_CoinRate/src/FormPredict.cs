@@ -134,7 +134,6 @@ namespace ML_CoinRate
                 // The output has the same number of lines in the same order. Rows without eight
                 // fields are copied as they are, with no prediction column.
                 string[] results = new string[inputs.Length];
-                string outVal = "";
 
                 // An empty input file makes inputs[0] throw, and the catch then leaves no output
                 // file.
@@ -160,8 +159,7 @@ namespace ML_CoinRate
                     CoinRatePrediction prediction = G_Predictor.Predict(data);
 
                     // "0.00" always keeps two decimals, so 1.6 is written as "1.60".
-                    outVal = prediction.CoinRate.ToString("0.00");
-                    results[n] = inputs[n] + "\t" + outVal;
+                    results[n] = inputs[n] + "\t" + prediction.CoinRate.ToString("0.00");
                 }
 
                 // A conversion error on any row skips this write, so no output file is produced.
